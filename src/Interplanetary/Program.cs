@@ -1,6 +1,6 @@
 namespace Interplanetary
 {
-#if WINDOWS || XBOX
+#if WINDOWS || XBOX || NET
     static class Program
     {
         /// <summary>

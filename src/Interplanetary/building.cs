@@ -29,7 +29,7 @@ namespace Interplanetary
 
         public void setBuilding(Texture2D txtBuild, Texture2D txtBarrel, celestialBody planet)
         {
-            weaponTexture = CybeVo.AssetHandler.getTextureAsset("graphics/planet");
+            weaponTexture = CybeVo.AssetHandler.getTextureAsset("Graphics/planet");
             ammo = new projectile(position, 0.1f, Color.White, weaponTexture, weaponTexture, planet.type, this);
             textureBuilding = txtBuild;
             textureBarrel = txtBarrel;

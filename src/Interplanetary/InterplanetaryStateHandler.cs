@@ -43,7 +43,7 @@ namespace Interplanetary
 
 
             m_starfield.Initialize(1000, new Vector2(settings.screenWidth, settings.screenHeight), new Vector2(1,1), true, false);
-            m_starfield.Initialize(500, new Vector2(settings.screenWidth, settings.screenHeight), new Vector2(1,1), true, false);
+            m_starfield2.Initialize(500, new Vector2(settings.screenWidth, settings.screenHeight), new Vector2(1,1), true, false);
 
         
             base.Initialize();

@@ -52,8 +52,6 @@ namespace Interplanetary
         private float masterSoundVolume;
 
 
-        //Looping wont work on some music files not recognized as music file which brings no soundtrack
-        //you need to load other songs or disable loop not sure why
         private double retryTimer = 0;
         private bool m_playing;
         private bool m_triedAndFailed = false;
@@ -149,7 +147,6 @@ namespace Interplanetary
                 {
                     try
                     {
-                        loopEnabled = MediaPlayer.IsRepeating;
                         //(Added 0.0.2)- Fading out the music when changing tracks
                         //REASON: Without this the music will just cut off
                         if (changeMusicTrack)
@@ -177,10 +174,8 @@ namespace Interplanetary
                             MediaPlayer.Play(musicList[(int)MusicEnum.GameMusic]);
 
 
-                            if (MediaPlayer.IsRepeating == false)
-                            {
-                                loopEnabled = false;
-                            }
+                            // MediaPlayer.IsRepeating loops the song from here; playing it again would hang its stream.
+                            loopEnabled = false;
                         }
                     }
                     catch

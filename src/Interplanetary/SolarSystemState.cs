@@ -110,10 +110,10 @@ namespace Interplanetary
             // Move testProjectile with mouse, can't move it when it's in flight.
             if (testProjectile.isAlive == false)
             {
-                // Converts the mouse to world space around the screen centre: mouse X 740 on a
-                // 1280 screen gives (740 - 640) * 6.06, about 606.
-                testProjectile.position.X = (Mouse.GetState().X - settings.screenWidth / 2) * (1 / settings.cameraScale);
-                testProjectile.position.Y = (Mouse.GetState().Y - settings.screenHeight / 2) * (1 / settings.cameraScale);
+                // Converts the mouse to world space around the sun, which the camera keeps at the
+                // screen centre: mouse X 740 on a 1280 screen is (740 - 640) * 6.06, about 606, right of it.
+                testProjectile.position.X = (Mouse.GetState().X - settings.screenWidth / 2) * (1 / settings.cameraScale) + solarSystem.cB[0].position.X;
+                testProjectile.position.Y = (Mouse.GetState().Y - settings.screenHeight / 2) * (1 / settings.cameraScale) + solarSystem.cB[0].position.Y;
             }
             // Count and draw trahjectories.
             testProjectile.countTrajectory(solarSystem.cB, testProjectile.position, 0, 0, new Vector2(0, 0));

@@ -88,11 +88,11 @@ namespace Interplanetary.Tests
         }
 
         /// <summary>Input through the X server, as a player gives it: xdotool's words.</summary>
-        public void Input(string words, int frameCount = 3)
+        public void Input(string words)
         {
             using (var process = Process.Start("xdotool", words))
                 process.WaitForExit();
-            Frames(frameCount);
+            Frames(3);
         }
 
         /// <summary>Holds a key down for a few frames, then lets it go.</summary>

@@ -93,6 +93,8 @@ namespace CybeVo
             spriteBatch.Begin(SpriteSortMode.Immediate, resultState);
             spriteBatch.Draw(tempTexture, tempTexture.Bounds, Color.White);
             spriteBatch.End();
+            spriteBatch.Dispose();
+            tempTexture.Dispose();
 
             // Restores the back buffer before returning. Callers must not expect their own render
             // target to still be bound.

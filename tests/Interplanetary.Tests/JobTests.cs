@@ -344,7 +344,11 @@ namespace Interplanetary.Tests
                 TextureStreamer.init(fx.Game.GraphicsDevice);
                 try
                 {
-                    Color[] straight = Data(TextureStreamer.loadPNG("streamed/half"));
+                    Func<object[]> kept = () => Field<List<WeakReference>>(fx.Game.GraphicsDevice, "_resources").Select(r => r.Target).Where(r => r is Texture2D || r is SpriteBatch).ToArray();
+                    object[] before = kept();
+                    Texture2D loaded = TextureStreamer.loadPNG("streamed/half");
+                    Assert.Equal(new object[] { loaded }, kept().Except(before));
+                    Color[] straight = Data(loaded);
                     TextureStreamer.PreAlphaMultiply = true;
                     Color[] premultiplied = Data(TextureStreamer.loadPNG("streamed/half"));
                     AssertClose(new Color(200, 100, 50, 128), straight[0]);

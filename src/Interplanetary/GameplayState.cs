@@ -165,6 +165,7 @@ namespace Interplanetary
             {
                 solarSystemGenerated = true;
                 solarSystem.cB.Clear();
+                Projectiles.Clear();
                 buildCustomSolarSystem();
                 settings.tempAmmoPlayer1 = settings.defaultAmmo;
                 settings.tempAmmoPlayer2 = settings.defaultAmmo;

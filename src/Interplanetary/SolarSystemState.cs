@@ -178,7 +178,6 @@ namespace Interplanetary
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            stateHandler.graphicsDevice.Clear(Color.Black);
             // The camera matrix applies only inside this batch.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, camera);
             solarSystem.Draw(spriteBatch);

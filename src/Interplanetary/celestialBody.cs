@@ -76,6 +76,7 @@ namespace Interplanetary
                  buildings.Add(b);
                             }
             else { density = rand.Next(1, 10); }
+            this.density = density;
 
             mass = mass * (int)radius * (int)density; //mass based on radisu and density
 
@@ -177,7 +178,7 @@ namespace Interplanetary
                 sunCoronaBtmRotation += 0.005f;
                 sunCoronaTopRotation -= 0.005f;
                 
-                spriteBatch.Draw(sunCoronaTop, position, null, sunCorona1Color, sunCoronaBtmRotation, sunCoronaOrigin, scale * 0.9f, SpriteEffects.None, 1);
+                spriteBatch.Draw(sunCoronaBtm, position, null, sunCorona1Color, sunCoronaBtmRotation, sunCoronaOrigin, scale * 0.9f, SpriteEffects.None, 1);
                 spriteBatch.Draw(sunCoronaTop, position, null, sunCorona2Color, sunCoronaTopRotation, sunCoronaOrigin, scale * 0.9f, SpriteEffects.None, 1);
             }
             spriteBatch.Draw(texture, position, null, color, angle, origin, scale, SpriteEffects.None, 1);

@@ -138,7 +138,8 @@ namespace Interplanetary
             for (int i = trajectory.Count - 1; i >= 0; i--)
             {
                 // Each trail dot loses real seconds from its lifetime. Its alpha is lifetime over
-                // maxAge scaled to 255, so 2.5 seconds left gives alpha 127.
+                // maxAge scaled to 255, so 2.5 seconds left gives alpha 127, unless dimming has
+                // already taken it lower.
                 trajectory[i].lifeTime -= (float)gameTime.ElapsedGameTime.TotalSeconds;
                 if (trajectory[i].lifeTime <= 0)
                 {
@@ -146,7 +147,7 @@ namespace Interplanetary
                 }
                 else
                 {
-                    trajectory[i].color.A = (byte)((trajectory[i].lifeTime / waypoint.maxAge) * 255);
+                    trajectory[i].color.A = (byte)Math.Min(trajectory[i].color.A, (trajectory[i].lifeTime / waypoint.maxAge) * 255);
                 }
             }
         }

@@ -104,6 +104,8 @@ namespace Interplanetary
         /// </summary>
         public void playSound(AudioEnum sound)
         {
+            //(Added 0.0.2) - Make sure sound master volume is between 0.0f and 1.0f
+            masterSoundVolume = MathHelper.Clamp(settings.soundVolume, 0f, 1f);
             if (masterSoundVolume > 0.0f)
             {
                 isSoundsActive = true;
@@ -111,8 +113,6 @@ namespace Interplanetary
             else { isSoundsActive = false; }
             
 
-            //(Added 0.0.2) - Make sure sound master volume is between 0.0f and 1.0f
-            masterSoundVolume = MathHelper.Clamp(settings.soundVolume, 0f, 1f);
             if (isSoundsActive)
             {
                 //(Added 0.0.4)- Changed these magic numbers into enums

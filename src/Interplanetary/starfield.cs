@@ -92,7 +92,7 @@ namespace Interplanetary
         {
             for (int i = 0; i < m_starAmount; i++)
             {
-                m_starField[i].Position -= direction * (m_starField[i].Speed * gameTime.ElapsedGameTime.Seconds);
+                m_starField[i].Position -= direction * (m_starField[i].Speed * (float)gameTime.ElapsedGameTime.TotalSeconds);
                 if (m_starField[i].Position.Y > m_fieldSize.Y)
                 {
                     m_starField[i].Position.Y = 0;

@@ -117,7 +117,7 @@ namespace Interplanetary.Tests
         /// <summary>A new round of the duel, as Enter starts one, with no shot left over.</summary>
         public void NewRound()
         {
-            Run(() => { Handler.changeState(1); DuelShots.Clear(); });
+            Run(() => Handler.changeState(1));
             Hold("Return");
         }
 

@@ -148,12 +148,15 @@ namespace Interplanetary.Tests
             {
                 Assert.Equal("3", Field<string>(Field<DebugText>(fx.Duel, "player1shotsLeft"), "value"));
                 Assert.Equal(P1Win, fx.Pixels(fx.Duel.Draw, new Point(settings.screenWidth / 2, settings.screenHeight / 2))[0]);
+                Texture2D planet = AssetHandler.getTextureAsset("Graphics/planet");
+                GameplayState.addProjectile(new projectile(Vector2.Zero, .1f, Color.White, planet, planet));
             });
 
             fx.Hold("Return");
             fx.Run(() =>
             {
                 Assert.False(Field<bool>(fx.Duel, "gameOver"));
+                Assert.Empty(DuelShots);
                 Assert.Equal((10, 10), (settings.tempPopulationPlayer1, settings.tempPopulationPlayer2));
                 Assert.Equal((3, 0), (settings.tempAmmoPlayer1, settings.tempAmmoPlayer2));
                 Assert.Equal(7, GameplayState.solarSystem.cB.Count);

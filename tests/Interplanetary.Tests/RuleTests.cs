@@ -30,6 +30,12 @@ namespace Interplanetary.Tests
             {
                 Assert.Equal(1000, Field<int>(Field<Starfield>(fx.Handler, "m_starfield"), "m_starAmount"));
                 Assert.Equal(500, Field<int>(Field<Starfield>(fx.Handler, "m_starfield2"), "m_starAmount"));
+                var field = new Starfield();
+                field.Initialize(1, new Vector2(100, 100), Vector2.One, false, false);
+                Func<Vector2> star = () => Field<Vector2>(Field<Array>(field, "m_starField").GetValue(0), "Position");
+                Vector2 before = star();
+                field.Update(Seconds(0.5), new Vector2(1, 0));
+                Assert.NotEqual(before, star());
             });
         }
 
@@ -116,6 +122,7 @@ namespace Interplanetary.Tests
                 var orange = new celestialBody(new Vector2(2000, 0), 1, 0.004f, planetType.player2, Planet, 200, Color.Orange);
                 var rock = new celestialBody(0, 0, 1, 0, planetType.planet, Planet);
                 var bodies = new List<celestialBody> { blue, orange, rock };
+                Assert.Equal(settings.defaultDensity, blue.density);
                 Func<Vector2, projectile> fire = at => { projectile p = Shot(at); p.Shoot(); p.update(bodies, Seconds(1 / 60.0)); return p; };
                 try
                 {

@@ -25,6 +25,9 @@ namespace Interplanetary.Tests
         internal static building Cannon(planetType player) =>
             Field<List<building>>(GameplayState.solarSystem.cB.Single(c => c.type == player), "buildings")[0];
 
+        internal static Texture2D Planet => AssetHandler.getTextureAsset("Graphics/planet");
+        internal static projectile Shot(Vector2 at) => new projectile(at, .1f, Color.White, Planet, Planet);
+
         internal static List<SoundEffectInstance> Sounds() =>
             Field<List<SoundEffectInstance>>(InterplanetaryStateHandler.m_SoundManager, "soundInstanceList");
 
@@ -148,8 +151,7 @@ namespace Interplanetary.Tests
             {
                 Assert.Equal("3", Field<string>(Field<DebugText>(fx.Duel, "player1shotsLeft"), "value"));
                 Assert.Equal(P1Win, fx.Pixels(fx.Duel.Draw, new Point(settings.screenWidth / 2, settings.screenHeight / 2))[0]);
-                Texture2D planet = AssetHandler.getTextureAsset("Graphics/planet");
-                GameplayState.addProjectile(new projectile(Vector2.Zero, .1f, Color.White, planet, planet));
+                GameplayState.addProjectile(Shot(Vector2.Zero));
             });
 
             fx.Hold("Return");

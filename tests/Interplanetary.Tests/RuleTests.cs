@@ -20,8 +20,6 @@ namespace Interplanetary.Tests
         public RuleTests(GameFixture fx) { this.fx = fx; }
 
         static GameTime Seconds(double seconds) => new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(seconds));
-        static Texture2D Planet => AssetHandler.getTextureAsset("Graphics/planet");
-        static projectile Shot(Vector2 at) => new projectile(at, .1f, Color.White, Planet, Planet);
 
         [Fact]
         public void TheBackdropHoldsBothStarfields()

@@ -12,7 +12,7 @@ namespace Interplanetary
     {
         public static SolarSystem solarSystem;
 
-        Texture2D planet3;
+        Texture2D planetTexture;
         Texture2D sunTexture;
 
         private static Random rand = new Random();
@@ -58,7 +58,7 @@ namespace Interplanetary
 
         public override void LoadContent()
         {
-            planet3 = stateHandler.content.Load<Texture2D>("Graphics/planet");
+            planetTexture = stateHandler.content.Load<Texture2D>("Graphics/planet");
             sunTexture = stateHandler.content.Load<Texture2D>("Graphics/planet");
 
             solarSystem = new SolarSystem(2);
@@ -66,7 +66,7 @@ namespace Interplanetary
 
             font = stateHandler.content.Load<SpriteFont>("Graphics/myFont");
 
-            testProjectile = new projectile(Vector2.Zero, .1f, Color.Red, planet3, planet3);
+            testProjectile = new projectile(Vector2.Zero, .1f, Color.Red, planetTexture, planetTexture);
 
             buildCustomSolarSystem();
 
@@ -140,15 +140,15 @@ namespace Interplanetary
             {
                 float radius = (float)rand.Next(150, 800) * 0.001f;
                 float orbit = solarSystem.cB[i - 1].orbit + solarSystem.cB[i - 1].radius;
-                celestialBody planet = new celestialBody(0, 0, radius, orbit, planetType.planet, planet3);
+                celestialBody planet = new celestialBody(0, 0, radius, orbit, planetType.planet, planetTexture);
                 solarSystem.cB.Add(planet);
             }
             // The two player planets go in last, after the sun at index 0, so the camera code can
             // keep treating index 0 as the sun.
-            celestialBody player1 = new celestialBody(new Vector2(-2000.0f, 0.0f), 1.0f, 0.004f, planetType.player1, planet3, 200, Color.Blue);
+            celestialBody player1 = new celestialBody(new Vector2(-2000.0f, 0.0f), 1.0f, 0.004f, planetType.player1, planetTexture, 200, Color.Blue);
             solarSystem.cB.Add(player1);
-            player1 = new celestialBody(new Vector2(2000.0f, 0.0f), 1.0f, 0.004f, planetType.player2, planet3, 200, Color.Orange);
-            solarSystem.cB.Add(player1);
+            celestialBody player2 = new celestialBody(new Vector2(2000.0f, 0.0f), 1.0f, 0.004f, planetType.player2, planetTexture, 200, Color.Orange);
+            solarSystem.cB.Add(player2);
         }
 
         public static void addProjectile(projectile p)

@@ -29,10 +29,10 @@ namespace Interplanetary
             logo = AssetHandler.getTextureAsset("Graphics/logo");
             
             //=== add new gameStates here:
-            NORDERIOGameState SolarSystemState = new SolarSystemState(this, 0);
+            NORDERIOGameState solarSystemState = new SolarSystemState(this, 0);
             // List position decides update and draw order; the number passed in is the ID used by
             // changeState.
-            gameStates.Add(SolarSystemState);
+            gameStates.Add(solarSystemState);
 
             NORDERIOGameState gameplayState = new GameplayState(this, 1);
             gameStates.Add(gameplayState);

@@ -12,7 +12,7 @@ namespace Interplanetary
     {
         static Random rand = new Random();
         SolarSystem solarSystem;
-        Texture2D planet3;
+        Texture2D planetTexture;
         /// <summary>
         /// Starts true so a button already held when the state begins does not fire a shot.
         /// </summary>
@@ -44,13 +44,13 @@ namespace Interplanetary
         public override void LoadContent()
         {
             // The same texture serves as both textures passed to every projectile.
-            planet3 = stateHandler.content.Load<Texture2D>("Graphics/planet");
+            planetTexture = stateHandler.content.Load<Texture2D>("Graphics/planet");
             solarSystem = new SolarSystem(8);
             solarSystem.LoadContent(stateHandler.content);
             
             font = stateHandler.content.Load<SpriteFont>("Graphics/myFont");
 
-            testProjectile = new projectile(new Vector2(0, 0), .1f, Color.Red, planet3, planet3);
+            testProjectile = new projectile(new Vector2(0, 0), .1f, Color.Red, planetTexture, planetTexture);
 
             solarSystem.buildSolarSystem();
             base.LoadContent();
@@ -137,7 +137,7 @@ namespace Interplanetary
                 Projectiles.Add(testProjectile);
 
                 // Create new testProjectile
-                testProjectile = new projectile(new Vector2(0, 0), .1f, Color.Red, planet3, planet3);
+                testProjectile = new projectile(new Vector2(0, 0), .1f, Color.Red, planetTexture, planetTexture);
 
                 // Update isButtonPressed.
                 isButtonPressed = true;

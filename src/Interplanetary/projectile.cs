@@ -102,11 +102,11 @@ namespace Interplanetary
             {
                 foreach (celestialBody c in cB)
                 {
-                    float placeHolder = 0.001f;
+                    float gravitationalConstant = 0.001f;
                     // Gravity here is 0.001 times the masses over the distance squared, multiplied
                     // by the unnormalised offset vector. The pull therefore falls off as 1/d
                     // rather than 1/d². A zero distance would give infinite force.
-                    float projectileForce = (float)(placeHolder * (c.mass*mass / Math.Pow((position - c.position).Length(), 2)));
+                    float projectileForce = (float)(gravitationalConstant * (c.mass*mass / Math.Pow((position - c.position).Length(), 2)));
                     velocity += (c.position - position) * projectileForce;
                 }
 
@@ -206,8 +206,8 @@ namespace Interplanetary
 
                 foreach (celestialBody c in cB)
                 {
-                    float placeHolder = 0.001f;
-                    float projectileForce = (float)(placeHolder * (c.mass * mass / Math.Pow((position - c.position).Length(), 2)));
+                    float gravitationalConstant = 0.001f;
+                    float projectileForce = (float)(gravitationalConstant * (c.mass * mass / Math.Pow((position - c.position).Length(), 2)));
                     velocity += (c.position - position) * projectileForce;
 
                     // activateDetection is turned off at the first hit, so later bodies in this

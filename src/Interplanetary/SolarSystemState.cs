@@ -45,7 +45,7 @@ namespace Interplanetary
         {
             // The same texture serves as both textures passed to every projectile.
             planetTexture = stateHandler.content.Load<Texture2D>("Graphics/planet");
-            solarSystem = new SolarSystem(8);
+            solarSystem = new SolarSystem(settings.planetAmount);
             solarSystem.LoadContent(stateHandler.content);
             
             font = stateHandler.content.Load<SpriteFont>("Graphics/myFont");

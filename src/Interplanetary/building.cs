@@ -47,7 +47,7 @@ namespace Interplanetary
             direction = Vector2.Transform(defaultDir, rotaMatrix);
             position = planet.position + Vector2.Normalize(direction) * (planet.radius + 10);
 
-            Matrix rotaMatrix2 = Matrix.CreateRotationZ(angleBase + angleBarrel + (float)Math.PI / 2);
+            Matrix rotaMatrix2 = Matrix.CreateRotationZ(angleBase + angleBarrel + MathHelper.PiOver2);
             directionBarrel = Vector2.Transform(defaultDir, rotaMatrix2);
             ammo.position = position;
 

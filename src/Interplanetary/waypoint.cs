@@ -6,11 +6,10 @@ namespace Interplanetary
     {
         public Vector2 position;
         public Color color;
-        public float lifeTime = 5;
+        public float lifeTime = maxAge;
 
         /// <summary>
-        /// maxAge must match the starting lifeTime, or the fade alpha in fadeTrajectory will not
-        /// start at 255.
+        /// The starting lifeTime, so the fade alpha in fadeTrajectory starts at 255.
         /// </summary>
         public static int maxAge = 5;
     }

@@ -75,7 +75,7 @@ namespace Interplanetary
             {
                 gameStateHandler.changeState(1);
             }
-            if (Keyboard.GetState().IsKeyDown(Keys.W))
+            if (state.IsKeyDown(Keys.W))
             {
                 gameStateHandler.changeState(0);
             }

@@ -138,7 +138,7 @@ namespace Interplanetary
             solarSystem.cB.Add(sun);
             for (int i=1; i < 5; ++i)
             {
-                float radius = (float)rand.Next(150, 800) * 0.001f;
+                float radius = rand.Next(150, 800) * 0.001f;
                 float orbit = solarSystem.cB[i - 1].orbit + solarSystem.cB[i - 1].radius;
                 celestialBody planet = new celestialBody(0, 0, radius, orbit, planetType.planet, planetTexture);
                 solarSystem.cB.Add(planet);
@@ -174,7 +174,7 @@ namespace Interplanetary
                 solarSystem.updateSolarSystem = true;
                 gameOver = false;
             }
-            if (Keyboard.GetState().IsKeyUp(Keys.Enter))
+            if (state.IsKeyUp(Keys.Enter))
             {
                 solarSystemGenerated = false;
             }

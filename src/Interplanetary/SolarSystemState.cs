@@ -74,15 +74,11 @@ namespace Interplanetary
                 }
                 keyPressed = true;
             }
-            keyboard = Keyboard.GetState();
-
             // The Enter toggle re-arms only when no key at all is held.
             if (keyboard.GetPressedKeys().Length == 0)
             {
                 keyPressed = false;
             }
-
-            keyboard = Keyboard.GetState();
 
             // Create solarsystem on G
             if (keyboard.IsKeyDown(Keys.G) && solarSystemGenerated == false)
@@ -93,7 +89,7 @@ namespace Interplanetary
                 solarSystem.cB.Clear();
                 solarSystem.buildSolarSystem();
             }
-            if (Keyboard.GetState().IsKeyUp(Keys.G))
+            if (keyboard.IsKeyUp(Keys.G))
             {
                 solarSystemGenerated = false;
             }
@@ -143,7 +139,7 @@ namespace Interplanetary
                 isButtonPressed = true;
             }
 
-            if (Mouse.GetState().LeftButton == ButtonState.Released)
+            if (mouseState.LeftButton == ButtonState.Released)
             {
                 isButtonPressed = false;
             }
@@ -186,8 +182,6 @@ namespace Interplanetary
             {
                 projectile.draw(spriteBatch);
             }
-            spriteBatch.End();
-            spriteBatch.Begin();
             spriteBatch.End();
             base.Draw(spriteBatch);
         }

@@ -69,14 +69,12 @@ namespace Interplanetary
                 if (planet.type == planetType.player1) { isActive = true; }
                 if (planet.type == planetType.player2) { isActive = false; }
             }
-            KeyboardState keyboardState2 = Keyboard.GetState();
-            if (keyboardState2.IsKeyDown(Keys.D2))
+            if (keyboardState.IsKeyDown(Keys.D2))
             {
                 if(planet.type == planetType.player1) { isActive = false; }
                 if (planet.type == planetType.player2) { isActive = true; }
             }
-            KeyboardState keyboardState3 = Keyboard.GetState();
-            if (keyboardState3.IsKeyDown(Keys.D3) || keyboardState3.IsKeyDown(Keys.Enter))
+            if (keyboardState.IsKeyDown(Keys.D3) || keyboardState.IsKeyDown(Keys.Enter))
             {
                 isActive = false;
             }

@@ -78,7 +78,7 @@ namespace Interplanetary
             else { density = rand.Next(1, 10); }
             this.density = density;
 
-            mass = mass * (int)radius * (int)density; //mass based on radisu and density
+            mass = mass * (int)radius * density; //mass based on radisu and density
 
             this.color = color;
 
@@ -107,7 +107,7 @@ namespace Interplanetary
                 density = settings.defaultDensity; //player planets dense.
             }
             else { density = rand.Next(1, 10); }
-            mass = mass * (int)radius * (int)density; //mass based on radisu and density
+            mass = mass * (int)radius * density; //mass based on radisu and density
 
             if (rand.Next(1000) < 500) { color = settings.blue; } else { color = settings.orange; }
 

@@ -114,7 +114,7 @@ namespace Interplanetary
 
                 //moving target trajectory
                 waypoint w = new waypoint();
-                w.position = new Vector2(position.X, position.Y);
+                w.position = position;
                 w.color = settings.targetingColor;
                 targetingTrajectory.Add(w);
                
@@ -279,7 +279,7 @@ namespace Interplanetary
                     targetingTrajectory[i].color.A = 255;
                     // Preview dots fade linearly from 255 to about 15 along the path, and the
                     // projectile sprite is drawn at the final predicted point.
-                    float newColor = 255 - ((float)i / (float)targetingTrajectory.Count) * 240;
+                    float newColor = 255 - ((float)i / targetingTrajectory.Count) * 240;
                     if (newColor < 0)
                         newColor = 0;
                     targetingTrajectory[i].color.A = (byte)newColor;

@@ -53,7 +53,6 @@ namespace Interplanetary
                     plan.updateSolar(gameTime, cB[0], cB[i]);
                     i++;
                 }
-                i = 0;
             }
 
             foreach (celestialBody plan in cB)

@@ -273,11 +273,7 @@ namespace Interplanetary
                 case MusicPlayerDebugInfo.CurrentTrackPosition:
                     {
                         //(Added 0.0.2)- Minutes and Seconds added to music Position, used for All music
-                        int tempMinute = MediaPlayer.PlayPosition.Minutes;
-
-                        
-                        string output = tempMinute + ":" + MediaPlayer.PlayPosition.Seconds;
-                        return output;
+                        return MediaPlayer.PlayPosition.Minutes + ":" + MediaPlayer.PlayPosition.Seconds;
                     }
                 case MusicPlayerDebugInfo.Volume:
                     {

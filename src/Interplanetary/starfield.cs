@@ -53,7 +53,7 @@ namespace Interplanetary
                             color.R = (byte)randomizer.Next(0, 255);
                             color.G = (byte)randomizer.Next(0, 255);
                             color.B = (byte)randomizer.Next(0, 255);
-                            color.A = (byte)randomizer.Next(0, 0);
+                            color.A = 0;
                         }
                         else
                         {
@@ -65,7 +65,7 @@ namespace Interplanetary
                         color.R = (byte)randomizer.Next(0, 255);
                         color.G = (byte)randomizer.Next(0, 255);
                         color.B = (byte)randomizer.Next(0, 255);
-                        color.A = (byte)randomizer.Next(0, 0);
+                        color.A = 0;
                     }
                 }
                 else

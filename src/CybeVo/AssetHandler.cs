@@ -109,21 +109,7 @@ namespace CybeVo
         /// <param name="assetName"></param>
         public static void loadMusicAsset(string assetName)
         {
-            MusicAsset song;
-            for (int i = 0; i < m_musicAssets.Count; i++)
-            {
-                if (m_musicAssets[i].assetName.Equals(assetName))
-                {
-                    return; //it's already loaded
-                }
-            }
-
-
-            song = new MusicAsset();
-            song.asset = m_content.Load<Song>(assetName);
-            song.assetName = assetName;
-
-            m_musicAssets.Add(song);
+            getSongAsset(assetName); // loads and caches on a miss
         }
         /// <summary>
         /// Not finished, please read up on XNA's ContentManager.Load for how to properly load content.
